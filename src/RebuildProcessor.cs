@@ -173,12 +173,14 @@ namespace QualaTra
 					bSessionTableHeaderWritten = false;
 					try
 					{
-						// Each entry is a bare drive letter: "D" gives "D:\SolvizaServerData".
-						dir1 = new DirectoryInfo(s + ":\\SolvizaServerData" );
+						// Each entry is a bare drive letter: "D" gives "D:\SolvizaServerData" on Windows and
+						// "D:/SolvizaServerData" under the working folder on Mono.
+						string sDataDir = s + ":" + Path.DirectorySeparatorChar + "SolvizaServerData";
+						dir1 = new DirectoryInfo(sDataDir);
 						worstationdirs = dir1.GetDirectories();
-						string sSessionTableRebuild = s + ":\\SolvizaServerData\\SessionTable_rebuild.csv";
-						string sSessionTable = s + ":\\SolvizaServerData\\SessionTable.csv";
-						string sSessionTablePrevious = s + ":\\SolvizaServerData\\SessionTable_previous.csv";
+						string sSessionTableRebuild = Path.Combine(sDataDir, "SessionTable_rebuild.csv");
+						string sSessionTable = Path.Combine(sDataDir, "SessionTable.csv");
+						string sSessionTablePrevious = Path.Combine(sDataDir, "SessionTable_previous.csv");
 
 						// In verify-only mode nothing is written, deleted or sent to the database,
 						// but errors and counts are still reported.
@@ -208,7 +210,7 @@ namespace QualaTra
 								sSessionId = "";
 								string sSessionErrorLine = "";
 								int nError = 0;		// 0 = ok, 1 = missing session.csv, 2 = empty session.csv, 3 = nonparsable Session.csv
-								string sSessionDirSessionCsv = sdi.FullName + "\\Session.csv";
+								string sSessionDirSessionCsv = Path.Combine(sdi.FullName, "Session.csv");
 								if (File.Exists(sSessionDirSessionCsv))
 								{
 									int nLineCounter = 0;
@@ -302,7 +304,7 @@ namespace QualaTra
 								if (nError == 0)
 								{
 									// Check the length of the session events file.
-									FileInfo fi = new FileInfo(sdi.FullName + "\\SessionEvents.csv");
+									FileInfo fi = new FileInfo(Path.Combine(sdi.FullName, "SessionEvents.csv"));
 									// Codes 4 and 5: missing or empty SessionEvents.csv; 6 and 7:
 									// the same for SessionIndex.csv; 8: a valid session ending no
 									// later than it starts.
@@ -321,7 +323,7 @@ namespace QualaTra
 
 								if (nError == 0)
 								{
-									string sSessionIndexFile = sdi.FullName + "\\SessionIndex.csv";
+									string sSessionIndexFile = Path.Combine(sdi.FullName, "SessionIndex.csv");
 									FileInfo fi = new FileInfo(sSessionIndexFile);
 									if (!fi.Exists)
 									{
@@ -426,7 +428,7 @@ namespace QualaTra
 											int		nSessionsDeleted = 0;
 											// Quotes are doubled for the SQL literal: a'b becomes
 											// 'a''b'.
-											SolvizaDB.DeleteSessionWithRecordings("SessionID = '" + sSessionId.Replace("'", "''") + "'", ref nSessionsDeleted, ref nRecordingsDeleted);
+											SolvizaDB.DeleteSessionWithRecordings("s.SessionID = '" + sSessionId.Replace("'", "''") + "'", ref nSessionsDeleted, ref nRecordingsDeleted);
 											if ( nSessionsDeleted == 0 )
 											{
 												Trace( "SQL: Failed to delete Recordings & Session for SessionId = "+sSessionId );
@@ -480,11 +482,11 @@ namespace QualaTra
 									   // Move this new file onto the old file - after saving the old version incase of problems
 										try 
 										{
-											// Deleting a missing file does not throw, but a
-											// missing SessionTable.csv makes the first move throw,
-											// leaving the rebuild under its own name.
+											// Deleting a missing file does not throw; the old
+											// table is kept aside only when there is one.
 											File.Delete(sSessionTablePrevious);
-											File.Move(sSessionTable, sSessionTablePrevious);
+											if (File.Exists(sSessionTable))
+												File.Move(sSessionTable, sSessionTablePrevious);
 											File.Move(sSessionTableRebuild, sSessionTable);
 										}
 										catch (Exception e)
