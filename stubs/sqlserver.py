@@ -72,25 +72,20 @@ def error(number, message, severity=16):
 
 
 def result_set(columns, rows):
-    """COLMETADATA and ROW tokens: integer columns as bigint, real as float, all else as nvarchar."""
-    kinds = []
-    for i in range(len(columns)):
-        values = [row[i] for row in rows if row[i] is not None]
-        kinds.append(int if all(isinstance(v, int) for v in values) and values else
-                     float if all(isinstance(v, (int, float)) for v in values) and values else str)
+    """COLMETADATA and ROW tokens: integer columns as bigint, all others as nvarchar."""
+    kinds = [all(isinstance(row[i], int) for row in rows if row[i] is not None) and
+             any(row[i] is not None for row in rows) for i in range(len(columns))]
     out = b"\x81" + struct.pack("<H", len(columns))
-    for name, kind in zip(columns, kinds):
-        info = {int: b"\x26\x08", float: b"\x6D\x08"}.get(kind, b"\xE7" + struct.pack("<H", 8000) + COLLATION)
+    for name, integer in zip(columns, kinds):
+        info = b"\x26\x08" if integer else b"\xE7" + struct.pack("<H", 8000) + COLLATION
         out += struct.pack("<IH", 0, 1) + info + b_varchar(name)
     for row in rows:
         out += b"\xD1"
-        for value, kind in zip(row, kinds):
+        for value, integer in zip(row, kinds):
             if value is None:
-                out += b"\xFF\xFF" if kind is str else b"\x00"
-            elif kind is int:
+                out += b"\x00" if integer else b"\xFF\xFF"
+            elif integer:
                 out += b"\x08" + struct.pack("<q", value)
-            elif kind is float:
-                out += b"\x08" + struct.pack("<d", value)
             else:
                 data = str(value).encode("utf-16-le")
                 out += struct.pack("<H", len(data)) + data
@@ -98,43 +93,25 @@ def result_set(columns, rows):
 
 
 def read_value(data, pos):
-    """Reads one RPC parameter's TYPE_INFO and value: nvarchar/varchar, int, bit, float, datetime."""
+    """Reads one RPC parameter's TYPE_INFO and value: nvarchar, int, bit or datetime."""
     kind = data[pos]
     pos += 1
-    if kind in (0x26, 0x68, 0x6D, 0x6F):  # INTN, BITN, FLTN, DATETIMN
+    if kind in (0x26, 0x68, 0x6F):  # INTN, BITN, DATETIMN
         size = data[pos + 1]
         raw = data[pos + 2:pos + 2 + size]
         pos += 2 + size
         if size == 0:
             return None, pos
-        if kind in (0x26, 0x68):
+        if kind != 0x6F:
             return int.from_bytes(raw, "little", signed=kind == 0x26), pos
-        if kind == 0x6D:
-            return struct.unpack("<d" if size == 8 else "<f", raw)[0], pos
-        days, ticks = struct.unpack("<iI", raw) if size == 8 else (struct.unpack("<HH", raw)[0], struct.unpack("<HH", raw)[1] * 18000)
+        days, ticks = struct.unpack("<iI", raw)  # days since 1900, 1/300 seconds since midnight
         value = datetime.datetime(1900, 1, 1) + datetime.timedelta(days=days, milliseconds=round(ticks * 10 / 3))
         return value.strftime("%Y-%m-%d %H:%M:%S.%f")[:23], pos
-    if kind in (0xE7, 0xEF, 0xA7, 0xAF):  # NVARCHAR, NCHAR, VARCHAR, CHAR
-        encoding = "utf-16-le" if kind in (0xE7, 0xEF) else "cp1252"
-        maximum = struct.unpack_from("<H", data, pos)[0]
-        pos += 7
-        if maximum == 0xFFFF:  # (max): partially length-prefixed chunks
-            total = struct.unpack_from("<Q", data, pos)[0]
-            pos += 8
-            if total == 0xFFFFFFFFFFFFFFFF:
-                return None, pos
-            raw = b""
-            while True:
-                size = struct.unpack_from("<I", data, pos)[0]
-                pos += 4
-                if size == 0:
-                    return raw.decode(encoding), pos
-                raw += data[pos:pos + size]
-                pos += size
-        size = struct.unpack_from("<H", data, pos)[0]
+    if kind == 0xE7 and struct.unpack_from("<H", data, pos)[0] != 0xFFFF:  # NVARCHAR(n): max length, collation, length, text
+        size = struct.unpack_from("<H", data, pos + 7)[0]
         if size == 0xFFFF:
-            return None, pos + 2
-        return data[pos + 2:pos + 2 + size].decode(encoding), pos + 2 + size
+            return None, pos + 9
+        return data[pos + 9:pos + 9 + size].decode("utf-16-le"), pos + 9 + size
     raise ValueError("parameter type 0x%02X is not supported" % kind)
 
 
