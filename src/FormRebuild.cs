@@ -42,8 +42,8 @@ namespace QualaTra
 				textBoxConfiguratorName.Text, drives, checkBoxVerifyOnly.Checked);
 			if (!m_Processor.Start())
 			{
-				Log("The rebuild did not start: the index mechanism must be CSV or SQL, the configurator name must not be empty, " +
-					"a drive must be chosen, and for SQL the database must be reachable.");
+				Log("The rebuild did not start.");
+				Log("It needs the index mechanism CSV or SQL, a configurator name, a drive, and for SQL a reachable database.");
 				return;
 			}
 			Log(checkBoxVerifyOnly.Checked ? "Verifying..." : "Rebuilding...");

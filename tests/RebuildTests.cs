@@ -144,11 +144,11 @@ namespace QualaTra.Tests
 		[Fact]
 		public void RefusedStartsSayTheRebuildDidNotStart()
 		{
-			Assert.Contains("did not start", RunWindow("None", false).Last());
-			Assert.Contains("did not start", RunWindow("CSV", false, "").Last());
-			Assert.Contains("did not start", RunWindow("CSV", false, "Conf1", false).Last());
+			Assert.Contains("The rebuild did not start.", RunWindow("None", false));
+			Assert.Contains("The rebuild did not start.", RunWindow("CSV", false, ""));
+			Assert.Contains("The rebuild did not start.", RunWindow("CSV", false, "Conf1", false));
 			SolvizaDB.ConnectionString = m_StandIn.ConnectionString("wrong");
-			Assert.Contains("did not start", RunWindow("SQL", false).Last());
+			Assert.Contains("The rebuild did not start.", RunWindow("SQL", false));
 		}
 	}
 }
