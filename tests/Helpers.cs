@@ -56,19 +56,18 @@ namespace QualaTra.Tests
 			string data = Path.Combine(root, "D:", "SolvizaServerData");
 			Directory.CreateDirectory(data);
 			Environment.CurrentDirectory = root;
-			const string end = End;
 			const string start = "2024-05-06_07:08:09";
 			string nl = Environment.NewLine;
-			Session(data, "WS1", "G1", Header + nl + Line("G1", "12", "EVT_1:EVT_2", 0, end));
-			Session(data, "WS2", "G2", Header + nl + Line("G2", "7", "EVT_3", 1, end));
+			Session(data, "WS1", "G1", Header + nl + Line("G1", "12", "EVT_1:EVT_2", 0, End));
+			Session(data, "WS2", "G2", Header + nl + Line("G2", "7", "EVT_3", 1, End));
 			Session(data, "WS1", "E1", null);
 			Session(data, "WS1", "E2", Header + nl);
-			Session(data, "WS1", "E2b", Header + nl + Line("E2b", "12", "(none)", 0, end));
-			Session(data, "WS2", "E3", Header + nl + Line("E3", "many", "EVT_4", 0, end));
-			Session(data, "WS2", "E4", Header + nl + Line("E4", "12", "EVT_5", 0, end), -1);
-			Session(data, "WS2", "E5", Header + nl + Line("E5", "12", "EVT_6", 0, end), 78);
-			Session(data, "WS2", "E6", Header + nl + Line("E6", "12", "EVT_7", 0, end), 10, -1);
-			Session(data, "WS2", "E7", Header + nl + Line("E7", "12", "EVT_8", 0, end), 10, 93);
+			Session(data, "WS1", "E2b", Header + nl + Line("E2b", "12", "(none)", 0, End));
+			Session(data, "WS2", "E3", Header + nl + Line("E3", "many", "EVT_4", 0, End));
+			Session(data, "WS2", "E4", Header + nl + Line("E4", "12", "EVT_5", 0, End), -1);
+			Session(data, "WS2", "E5", Header + nl + Line("E5", "12", "EVT_6", 0, End), 78);
+			Session(data, "WS2", "E6", Header + nl + Line("E6", "12", "EVT_7", 0, End), 10, -1);
+			Session(data, "WS2", "E7", Header + nl + Line("E7", "12", "EVT_8", 0, End), 10, 93);
 			Session(data, "WS2", "E8", Header + nl + Line("E8", "12", "EVT_9", 1, start));
 			if (withOldTable)
 				File.WriteAllText(Path.Combine(data, "SessionTable.csv"), "old table");

@@ -10,7 +10,7 @@ using Xunit;
 namespace QualaTra.Tests
 {
 	/// <summary>
-	/// Starts the SQL Server stand-in of stubs/ on a free port and points SolvizaDB at it.
+	/// Starts the SQL Server stand-in of stubs/ on a free port.
 	/// </summary>
 	public class StandIn : IDisposable
 	{
@@ -37,7 +37,6 @@ namespace QualaTra.Tests
 			info.RedirectStandardOutput = true;
 			m_Process = Process.Start(info);
 			m_Process.StandardOutput.ReadLine();
-			SolvizaDB.ConnectionString = ConnectionString(Password);
 		}
 
 		public string ConnectionString(string password)
