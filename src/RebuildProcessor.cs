@@ -98,6 +98,7 @@ namespace QualaTra
 			}
 
 			// start processing
+			m_bBreakRequested = false;
 			m_thread = new Thread(new ThreadStart(ThreadJob_Rebuild));
 			m_thread.Start();
 			return true;
@@ -208,6 +209,7 @@ namespace QualaTra
 							{
 								nNumSessions++;
 								sSessionId = "";
+								sEvents = "";
 								string sSessionErrorLine = "";
 								int nError = 0;		// 0 = ok, 1 = missing session.csv, 2 = empty session.csv, 3 = nonparsable Session.csv
 								string sSessionDirSessionCsv = Path.Combine(sdi.FullName, "Session.csv");
@@ -346,7 +348,7 @@ namespace QualaTra
 									{
 										if (dtEnd > dtStart)
 										{
-											lValidSession = 0;
+											// Ends after it starts: it stays valid.
 										}
 										else
 										{
@@ -515,6 +517,8 @@ namespace QualaTra
 						// A failing drive, such as one without the data folder, is traced and the
 						// next drive is processed.
 						Trace( e.Message );
+						if (m_txtWriter != null)
+							m_txtWriter.Close();
 					}
 					if (m_bBreakRequested)
 					{

@@ -145,8 +145,8 @@ namespace QualaTra
         // Check if a session exists in db
         public static bool ExistSession(string sSessionId)
         {
-            // Any workstation name?
-            return (ExecStringValueQuery("SELECT WorkstationName FROM dbo.tblSession  WHERE SessionId = @SessionId", DbParam("@SessionId", sSessionId)).Length > 0);
+            // Any session id?
+            return (ExecStringValueQuery("SELECT SessionId FROM dbo.tblSession  WHERE SessionId = @SessionId", DbParam("@SessionId", sSessionId)).Length > 0);
         }
 
         // Check if a recording exists in db
@@ -184,8 +184,8 @@ namespace QualaTra
             DbParam("@WorkstationIP", sWorkstationIP),
             DbParam("@WorkstationHWID", sWorkstationHWID),
             DbParam("@AgentName", sAgentName),
-            DbParam("@StartTime", tStart.ToString(DateTimeFormat)),
-            DbParam("@EndTime", tEnd.ToString(DateTimeFormat)),
+            DbParam("@StartTime", tStart),
+            DbParam("@EndTime", tEnd),
             DbParam("@SeatingType", nSeatingType),
             DbParam("@LocalPath", sLocalPath),
             DbParam("@Flags", nFlags),
@@ -303,8 +303,8 @@ namespace QualaTra
                 DbParam("@WorkstationIP", sWorkstationIP),
                 DbParam("@WorkstationHWID", sWorkstationHWID),
                 DbParam("@AgentName", sAgentName),
-                DbParam("@StartTime", tStart.ToString(DateTimeFormat)),
-                DbParam("@EndTime", tEnd.ToString(DateTimeFormat)),
+                DbParam("@StartTime", tStart),
+                DbParam("@EndTime", tEnd),
                 DbParam("@SeatingType", nSeatingType),
                 DbParam("@LocalPath", sLocalPath),
                 DbParam("@Flags", nFlags),

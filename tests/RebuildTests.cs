@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -90,10 +91,24 @@ namespace QualaTra.Tests
 			Assert.True(SolvizaDB.InsertSession("E4", "Old", "5.0", "cfg.xml", "ex.xml", "res.xml", "rep.xml", t, t, 1, "site.xml", 1, false));
 			Assert.True(SolvizaDB.InsertRecording("EVT_5", "E4"));
 
-			List<string> log = RunWindow("SQL", false);
+			// Finnish writes times with dots; the database must still get the right times.
+			CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("fi-FI");
+			List<string> log;
+			try
+			{
+				log = RunWindow("SQL", false);
+			}
+			finally
+			{
+				CultureInfo.DefaultThreadCurrentCulture = null;
+			}
 
 			Assert.Equal(Helpers.ExpectedErrors, SessionErrors(log));
 			Assert.StartsWith("Workstations: 2, sessions: 11, session errors: 6,", log.Last());
+			// G1 is inserted and G2 updated, each with its own times; only G2 is flagged valid.
+			Assert.StartsWith("2024-05-06 08:00:00", SolvizaDB.ExecStringValueQuery("SELECT EndTime FROM dbo.tblSession WHERE SessionId = 'G1'"));
+			Assert.StartsWith("2024-05-06 08:00:00", SolvizaDB.ExecStringValueQuery("SELECT EndTime FROM dbo.tblSession WHERE SessionId = 'G2'"));
+			Assert.Equal("G2", SolvizaDB.ExecStringValueQuery("SELECT SessionId FROM dbo.tblSession WHERE Lock = 'True'"));
 			Assert.True(SolvizaDB.ExistRecording("EVT_1"));
 			Assert.True(SolvizaDB.ExistRecording("EVT_2"));
 			Assert.Equal("G1", SolvizaDB.ExecStringValueQuery("SELECT SessionId FROM dbo.tblRecording WHERE RecordingId = 'EVT_2'"));
@@ -122,7 +137,7 @@ namespace QualaTra.Tests
 		}
 
 		[Fact]
-		public void StopEndsAfterTheCurrentSessionAndKeepsTheTable()
+		public void StopEndsAfterTheCurrentSessionAndAStartAfterItRunsToTheEnd()
 		{
 			string data = Helpers.MakeDrive(true);
 			object[] complete = null;
@@ -133,12 +148,18 @@ namespace QualaTra.Tests
 					(session, error) => { }, message => { },
 					(success, workstations, sessions, sessionErrors) => complete = new object[] { success, workstations, sessions },
 					RebuildProcessor.eIndexMechanism.CSV, "Conf1", new List<string> { "D" }, false);
+				Assert.True(processor.Start());
 				processor.Stop();
+				Helpers.Pump(() => complete != null);
+				Assert.Equal(new object[] { false, 1, 1 }, complete);
+				Assert.Equal("old table", File.ReadAllText(Path.Combine(data, "SessionTable.csv")));
+
+				complete = null;
 				Assert.True(processor.Start());
 				Helpers.Pump(() => complete != null);
 			}
-			Assert.Equal(new object[] { false, 1, 1 }, complete);
-			Assert.Equal("old table", File.ReadAllText(Path.Combine(data, "SessionTable.csv")));
+			Assert.Equal(true, complete[0]);
+			Assert.Equal("old table", File.ReadAllText(Path.Combine(data, "SessionTable_previous.csv")));
 		}
 
 		[Fact]
