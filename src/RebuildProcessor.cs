@@ -28,7 +28,7 @@ namespace QualaTra
 
 		private Thread					m_thread = null;
 
-		private eIndexMechanism			m_eIM = 0;
+		private eIndexMechanism			m_eIM = eIndexMechanism.None;
 		private string					m_sConfiguratorName = "";
 		private List<string>			m_Drives = null;
 		private TextWriter				m_txtWriter = null;
@@ -36,7 +36,7 @@ namespace QualaTra
 		private bool					m_bBreakRequested = false;
 		private bool					m_bIsExiting = false;
 		private System.Random m_Random = new System.Random(System.DateTime.Now.Millisecond);
-		private TimeSpan				m_tsDuration = new TimeSpan(0);
+		private TimeSpan				m_tsDuration = TimeSpan.Zero;
 		private bool					m_bVerifyOnly = false;
 		public bool IsExiting { set { m_bIsExiting = value; } }
 		public TimeSpan Duration { get { return m_tsDuration; } }
