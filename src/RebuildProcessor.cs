@@ -159,8 +159,6 @@ namespace QualaTra
 			long			lValidSession		= 0;
 
 			// directory reading variables 
-			DirectoryInfo	dir1 = null;
-			DirectoryInfo	dir2 = null;
 			DirectoryInfo [] worstationdirs = null;
 			DirectoryInfo [] sessiondirs = null;
 
@@ -177,8 +175,7 @@ namespace QualaTra
 						// Each entry is a bare drive letter: "D" gives "D:\SolvizaServerData" on Windows and
 						// "D:/SolvizaServerData" under the working folder on Mono.
 						string sDataDir = s + ":" + Path.DirectorySeparatorChar + "SolvizaServerData";
-						dir1 = new DirectoryInfo(sDataDir);
-						worstationdirs = dir1.GetDirectories();
+						worstationdirs = new DirectoryInfo(sDataDir).GetDirectories();
 						string sSessionTableRebuild = Path.Combine(sDataDir, "SessionTable_rebuild.csv");
 						string sSessionTable = Path.Combine(sDataDir, "SessionTable.csv");
 						string sSessionTablePrevious = Path.Combine(sDataDir, "SessionTable_previous.csv");
@@ -203,8 +200,7 @@ namespace QualaTra
 								}
 							}
 							nNumWorkstations++;
-							dir2 = new DirectoryInfo( wdi.FullName );
-							sessiondirs = dir2.GetDirectories();
+							sessiondirs = wdi.GetDirectories();
 							foreach(DirectoryInfo sdi in sessiondirs)
 							{
 								nNumSessions++;
@@ -366,7 +362,7 @@ namespace QualaTra
 										{
 											if (!SolvizaDB.ExistSession(sSessionId))
 											{
-												if (SolvizaDB.InsertSession(sSessionId, m_sConfiguratorName, sVersion, sConfiguration_file, sExample_file, sResult_file, sReport_file, dtStart, dtEnd, (int)lNumberOfDataRecords, sSite_file, (int)lVersion_Number, ((lValidSession!=0) ? true : false) ))
+												if (SolvizaDB.InsertSession(sSessionId, m_sConfiguratorName, sVersion, sConfiguration_file, sExample_file, sResult_file, sReport_file, dtStart, dtEnd, (int)lNumberOfDataRecords, sSite_file, (int)lVersion_Number, lValidSession != 0 ))
 												{
 													// inserted starter into database, now all all of the events to the database
 													bool bRet = true;
@@ -399,7 +395,7 @@ namespace QualaTra
 											else
 											{
 												// Update session in database
-												if (!SolvizaDB.UpdateSession( sSessionId, m_sConfiguratorName, sVersion, sConfiguration_file, sExample_file, sResult_file, sReport_file, dtStart, dtEnd, (int)lNumberOfDataRecords, sSite_file, (int)lVersion_Number, ((lValidSession!=0) ? true : false) ))
+												if (!SolvizaDB.UpdateSession( sSessionId, m_sConfiguratorName, sVersion, sConfiguration_file, sExample_file, sResult_file, sReport_file, dtStart, dtEnd, (int)lNumberOfDataRecords, sSite_file, (int)lVersion_Number, lValidSession != 0 ))
 												{
 													Trace( "Solviza DB Update failed for SessionId = "+sSessionId );
 												}
