@@ -159,14 +159,14 @@ namespace QualaTra
 			long			lValidSession		= 0;
 
 			// directory reading variables 
-			DirectoryInfo [] worstationdirs = null;
+			DirectoryInfo [] workstationdirs = null;
 			DirectoryInfo [] sessiondirs = null;
 
 			DateTime		dtStartRebuild = DateTime.Now;	//diagnostic info only
 
 			try
 			{
-				foreach ( string s in m_Drives )
+				foreach ( string sDrive in m_Drives )
 				{
 					// Each drive has its own table, so its header is written again per drive.
 					bSessionTableHeaderWritten = false;
@@ -174,8 +174,8 @@ namespace QualaTra
 					{
 						// Each entry is a bare drive letter: "D" gives "D:\SolvizaServerData" on Windows and
 						// "D:/SolvizaServerData" under the working folder on Mono.
-						string sDataDir = s + ":" + Path.DirectorySeparatorChar + "SolvizaServerData";
-						worstationdirs = new DirectoryInfo(sDataDir).GetDirectories();
+						string sDataDir = sDrive + ":" + Path.DirectorySeparatorChar + "SolvizaServerData";
+						workstationdirs = new DirectoryInfo(sDataDir).GetDirectories();
 						string sSessionTableRebuild = Path.Combine(sDataDir, "SessionTable_rebuild.csv");
 						string sSessionTable = Path.Combine(sDataDir, "SessionTable.csv");
 						string sSessionTablePrevious = Path.Combine(sDataDir, "SessionTable_previous.csv");
@@ -185,7 +185,7 @@ namespace QualaTra
 						if (!m_bVerifyOnly)
 							m_txtWriter = new StreamWriter(sSessionTableRebuild);
 
-						foreach(DirectoryInfo wdi in worstationdirs)
+						foreach(DirectoryInfo wdi in workstationdirs)
 						{
 							if(!m_bIsExiting)
 							{
@@ -206,7 +206,7 @@ namespace QualaTra
 								nNumSessions++;
 								sSessionId = "";
 								sEvents = "";
-								string sSessionErrorLine = "";
+								string sSessionLine = "";
 								int nError = 0;		// 0 = ok, 1 = missing session.csv, 2 = empty session.csv, 3 = nonparsable Session.csv
 								string sSessionDirSessionCsv = Path.Combine(sdi.FullName, "Session.csv");
 								if (File.Exists(sSessionDirSessionCsv))
@@ -218,10 +218,10 @@ namespace QualaTra
 										string sLine;
 										while ((sLine = reader.ReadLine()) != null) 
 										{
-											sSessionErrorLine = sLine;
+											sSessionLine = sLine;
 											// Plain comma split with no quoting, so a comma inside
 											// a field changes the count and gives code 3.
-											string [] parts = sSessionErrorLine.Split( cDelimiter );
+											string [] parts = sSessionLine.Split( cDelimiter );
 											if (parts.Length == 14)
 											{
 												// The first 14-field line is the header; only the
@@ -231,7 +231,7 @@ namespace QualaTra
 													if (!bSessionTableHeaderWritten)
 													{
 														if (!m_bVerifyOnly)
-															m_txtWriter.WriteLine(sSessionErrorLine);
+															m_txtWriter.WriteLine(sSessionLine);
 														bSessionTableHeaderWritten = true;
 													}
 												}
@@ -357,7 +357,7 @@ namespace QualaTra
 									if(!m_bVerifyOnly)
 									{
 									// Write out this session into the  temp file and insert into database
-									m_txtWriter.WriteLine( sSessionErrorLine );
+									m_txtWriter.WriteLine( sSessionLine );
 										if (m_eIM == eIndexMechanism.SQL )
 										{
 											if (!SolvizaDB.ExistSession(sSessionId))
@@ -370,15 +370,15 @@ namespace QualaTra
 													// than "EVT_" and starting with it are inserted, so
 													// "x:EVT_7:EVT_" inserts only EVT_7.
 													string [] events = sEvents.Split( ':' );
-													foreach(string s3 in events)
+													foreach(string sEvent in events)
 													{
-														if (s3.Length > 4)
+														if (sEvent.Length > 4)
 														{
-															if (s3.Substring(0,4) == "EVT_")
+															if (sEvent.Substring(0,4) == "EVT_")
 															{
 																// &= keeps inserting after a failure and traces once
 																// for all of them.
-																bRet &= SolvizaDB.InsertRecording( s3, sSessionId );
+																bRet &= SolvizaDB.InsertRecording( sEvent, sSessionId );
 															}
 														}
 													}
