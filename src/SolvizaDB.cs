@@ -59,7 +59,7 @@ namespace QualaTra
         // Execute a parameterized insert, update or delete query and return number of rows affected
         private static int ExecSimpleQuery(string sQuery, params SqlParameter[] aParams)
         {
-            int nEffectedRows = 0;
+            int nAffectedRows = 0;
             
             using (SqlConnection sqlConnection = new SqlConnection(ConnectionString))
             {
@@ -71,17 +71,17 @@ namespace QualaTra
                     sqlConnection.Open();
 
                     // Executed the query and get number of rows inserted or updated or deleted
-                    nEffectedRows = sqlCommand.ExecuteNonQuery();
+                    nAffectedRows = sqlCommand.ExecuteNonQuery();
                     
                 }
                 catch (System.Exception err)
                 {
-                    nEffectedRows = 0;
+                    nAffectedRows = 0;
                     Console.WriteLine(err.Message);
                 }
             }
 
-            return nEffectedRows;
+            return nAffectedRows;
         }
 
         // Execute a simple query ands return one string value 
@@ -328,7 +328,7 @@ namespace QualaTra
         }
 
         // Insert a new recording in db using stored procedure
-        public static bool SP_InsertRecording
+        public static bool sp_InsertRecording
             (
             string sRecordingId,
             string sSessionId

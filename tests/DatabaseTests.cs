@@ -15,7 +15,7 @@ namespace QualaTra.Tests
 		{
 			DateTime t = new DateTime(2024, 5, 6, 7, 8, 9);
 			Assert.True(SolvizaDB.sp_InsertSession("P1", "Conf1", "5.1", "cfg.xml", "ex.xml", "res.xml", "rep.xml", t, t.AddHours(1), 12, "site.xml", 3, true));
-			Assert.True(SolvizaDB.SP_InsertRecording("EVT_P1", "P1"));
+			Assert.True(SolvizaDB.sp_InsertRecording("EVT_P1", "P1"));
 
 			Assert.True(SolvizaDB.ExistSession("P1"));
 			Assert.True(SolvizaDB.ExistRecording("EVT_P1"));
